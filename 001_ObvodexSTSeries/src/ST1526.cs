@@ -1,0 +1,21 @@
+namespace Obvodex.STSeries
+{
+    /// <summary>
+    /// ST1526-STN model. It inherits pen-mode start from ST1500U and adds a backlight.
+    /// </summary>
+    public class ST1526 : ST1500U
+    {
+        /// <summary>
+        /// Create a device with the correct information required for identifying a STSeries device
+        /// </summary>
+        public ST1526()
+            : base()
+        {
+            DeviceName = "ST1526-STN";
+            VendorID = 0x18FB;
+            ProductID = 0x1C1;
+            BacklightSupport = true;
+            FirmwareDownloadSupport = true;
+        }
+    }
+}

@@ -1,0 +1,193 @@
+using System;
+using System.Drawing;
+
+
+namespace Obvodex.STSeries
+{
+    /// <summary>
+    /// This is an abstract class that is used to group common devices 
+    /// that do support image rendering
+    /// </summary>
+    public abstract class ST15XX : Obvodex.STSeries.STSeriesDevice
+    {
+        /// <summary>
+        /// Image-capable models also report a 16-bit input range on both axes.
+        /// </summary>
+        public override int NativeInputWidth    // override base getter
+        {
+            get { return 65535; }
+        }
+
+        public override int NativeInputHeight    // override base getter
+        {
+            get { return 65535; }
+        }
+
+        /// <summary>
+        /// All sizes are in display pixels. Throws before anything is sent, so a rejected image
+        /// leaves the screen unchanged.
+        /// </summary>
+        private void CheckImageParameters(int width, int height, ushort xPosition, ushort yPosition)
+        {
+            if (width < 1 || height < 1)
+            {
+                throw new STRenderImageException("Image width or height invalid");
+            }
+
+            if (width > DisplayWidthInPixels)
+            {
+                throw new STRenderImageException("Image is wider than display");
+            }
+
+            if (height > DisplayHeightInPixels)
+            {
+                throw new STRenderImageException("Image is taller than display");
+            }
+
+            // xPosition is promoted to int here, so the sum cannot wrap around before the
+            // comparison.
+            if (xPosition + width > DisplayWidthInPixels)
+            {
+                throw new STRenderImageException("Image would draw off the right of the screen");
+            }
+
+            if (yPosition + height > DisplayHeightInPixels)
+            {
+                throw new STRenderImageException("Image would draw off the bottom of the screen");
+            }
+        }
+
+        /// <summary>
+        /// Fills the 10-byte header. Position and size are big-endian 16-bit values, so width and
+        /// height above 65535 lose their upper bits.
+        /// </summary>
+        private void GetRenderImageHeader(byte[] reportData, byte bitDepth, int width, int height, ushort x, ushort y)
+        {
+            reportData[0] = 103; //render image report
+            reportData[1] = (byte)((x >> 8) & 0xFF); //extract upper 8 bits of x position
+            reportData[2] = (byte)(x & 0xFF); //extract lower 8 bits of x position
+            reportData[3] = (byte)((y >> 8) & 0xFF); //extract upper 8 bits of y position
+            reportData[4] = (byte)(y & 0xFF); //extract lower 8 bits of y position
+            reportData[5] = (byte)((width >> 8) & 0xFF); //extract upper 8 bits of width
+            reportData[6] = (byte)(width & 0xFF); //extract lower 8 bits of width
+            reportData[7] = (byte)((height >> 8) & 0xFF); //extract upper 8 bits of height
+            reportData[8] = (byte)(height & 0xFF); //extract lower 8 bits of height
+            reportData[9] = (byte)(bitDepth & 0xFF); //extract pixelDepth
+        }
+
+        /// <summary>
+        /// Sends the whole image as one report at 1 bit per pixel.
+        /// </summary>
+        public override void RenderImageAsBW(string imageFileName,ushort xPosition, ushort yPosition) {
+            Image i = Image.FromFile(imageFileName);
+            Bitmap b = new Bitmap(i);
+            // The file is decoded before validation, so a missing or unreadable file fails here
+            // rather than with STRenderImageException.
+            CheckImageParameters(b.Width, b.Height, xPosition, yPosition);
+
+            int pc = 10; //10 is the byte position where the pixel data begins
+            int bc = 0; //0 is the bit position for the next pixel
+
+            //convert all pixels into black or white for 1 bit pixels
+
+            //this can hold 2039 bytes for a pixel depth of 1 bit plus 10 for the header.
+            byte[] reportData = new byte[2039 + pc];
+
+            GetRenderImageHeader(reportData, 1, b.Width, b.Height,xPosition, yPosition);
+
+            //iterate throught the columns
+            for (int x = 0; x < b.Width; x++)
+            {
+                for (int y = 0; y < b.Height; y++)
+                {
+                    Color p = b.GetPixel(x, y);
+                    // A pixel is black when the average of its channels is below 128. Alpha is
+                    // ignored.
+                    bool isBlack = (((p.R + p.G + p.B) / 3) < 128);
+
+                    if (isBlack)
+                    {
+                        reportData[pc] |= (byte)(1 << (7 - bc));
+                    }
+                    bc++;
+
+                    if (bc == 8)
+                    {
+                        pc++;
+                        bc = 0;
+                    }
+                }
+            }
+            Sthid.Instance.SetFeatureReport(reportData, this.DeviceWriteHandle);
+        }
+
+        /// <summary>
+        /// Sends the image at 4 bits per pixel, as vertical slices that each fit one report.
+        /// </summary>
+        public override void RenderImageAsGray(string imageFileName, ushort xPosition, ushort yPosition)
+        {
+            Image i = Image.FromFile(imageFileName);
+            Bitmap b = new Bitmap(i);
+            CheckImageParameters(b.Width, b.Height, xPosition, yPosition);
+
+            int availableUsableDataLength = 2039;
+            // 2039 bytes hold 4078 four-bit pixels.
+            double bytesPerRow = availableUsableDataLength * 2; // 2 pixels per byte
+            //to be safe we have to send multiple horizontal slices
+            int rows = (int)Math.Ceiling(b.Width * b.Height / bytesPerRow);
+            // In that example each slice is 200 / 5 = 40 columns wide. Floor leaves any leftover
+            // columns to the last slice.
+            int sliceWidth = (int)Math.Floor((double)b.Width / (double)rows);
+
+            for (int rowIndex = 0; rowIndex < rows; rowIndex++)
+            {
+
+                int pc = 10; //10 is the byte position the pixel data begins
+                int bc = 0; //0 is the bit position for the next pixel, this aligns with least significant 4 bits
+
+                //this can hold 2039 bytes for a pixel depth of 4 bit plus the mandatory 10 for the header.
+                byte[] reportData = new byte[availableUsableDataLength + pc];
+
+                // we lay out the x position of the slice and its width in pixels
+                ushort sliceX = (ushort)(sliceWidth * rowIndex);
+                // The last slice always ends at the image width. With width 203 and 5 slices, it
+                // covers columns 160 to 203, which is 43 columns.
+                int sliceEnd = (rowIndex + 1) != rows ? sliceWidth * (rowIndex + 1) : sliceX + (b.Width - sliceX);
+                int renderSliceWidth = sliceEnd - sliceX;
+
+                // The header position is the slice offset added to the requested x position.
+                GetRenderImageHeader(reportData, 4, renderSliceWidth, b.Height, (ushort)(sliceX + (ushort)xPosition), yPosition);
+
+                //iterate throught the columns
+                for (int x = sliceX; x < sliceEnd; x++)
+                {
+                    for (int y = 0; y < b.Height; y++)
+                    {
+                        Color p = b.GetPixel(x, y);
+                        // The channel average maps to 0 to 15. 255 gives 15, 128 gives 8 (7.53
+                        // rounded), and 0 gives 0.
+                        double RGB = (p.R + p.G + p.B) / 3.0;
+                        double rect = RGB / 255.0;
+                        int grayCode = (int)Math.Round(rect * 15.0);
+                        // Two pixels share each byte. The first pixel goes in the low nibble, the
+                        // second in the high nibble.
+                        reportData[pc] |= (byte)(grayCode << bc);
+                        if (bc == 4)
+                        {
+                            bc = 0;
+                            pc++;
+                        }
+                        else
+                        {
+                            bc += 4;
+                        }
+
+                    }
+                }
+                Sthid.Instance.SetFeatureReport(reportData, this.DeviceWriteHandle);
+            }
+        }
+
+
+    }
+}
