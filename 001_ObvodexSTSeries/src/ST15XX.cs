@@ -133,11 +133,11 @@ namespace Obvodex.STSeries
             int availableUsableDataLength = 2039;
             // 2039 bytes hold 4078 four-bit pixels.
             double bytesPerRow = availableUsableDataLength * 2; // 2 pixels per byte
-            //to be safe we have to send multiple horizontal slices
-            int rows = (int)Math.Ceiling(b.Width * b.Height / bytesPerRow);
-            // In that example each slice is 200 / 5 = 40 columns wide. Floor leaves any leftover
-            // columns to the last slice.
-            int sliceWidth = (int)Math.Floor((double)b.Width / (double)rows);
+            // Each slice is as wide as a report can hold: with a height of 64, 4078 / 64 gives
+            // 63 columns, so a 191-column image goes as 63, 63, 63 and 2 columns.
+            int sliceWidth = (int)Math.Floor(bytesPerRow / b.Height);
+            //to be safe we have to send multiple vertical slices
+            int rows = (int)Math.Ceiling((double)b.Width / (double)sliceWidth);
 
             for (int rowIndex = 0; rowIndex < rows; rowIndex++)
             {
@@ -150,8 +150,8 @@ namespace Obvodex.STSeries
 
                 // we lay out the x position of the slice and its width in pixels
                 ushort sliceX = (ushort)(sliceWidth * rowIndex);
-                // The last slice always ends at the image width. With width 203 and 5 slices, it
-                // covers columns 160 to 203, which is 43 columns.
+                // The last slice always ends at the image width, so it holds the leftover columns,
+                // never more than sliceWidth.
                 int sliceEnd = (rowIndex + 1) != rows ? sliceWidth * (rowIndex + 1) : sliceX + (b.Width - sliceX);
                 int renderSliceWidth = sliceEnd - sliceX;
 

@@ -304,8 +304,8 @@ namespace Obvodex.STSeries
 					byte[] report = new byte[7];
 
 					report[0] = 0x66;
-					report[1] = (byte)contrast;
-					report[2] = (byte)brightness;
+					report[1] = (byte)brightness;
+					report[2] = (byte)contrast;
 					report[3] = (byte)saturationR;
 					report[4] = (byte)saturationG;
 					report[5] = (byte)saturationB;
@@ -354,8 +354,8 @@ namespace Obvodex.STSeries
 					byte[] report = new byte[7];
 
 					report[0] = 0x66;
-					report[1] = (byte)contrast;
-					report[2] = (byte)brightness;
+					report[1] = (byte)brightness;
+					report[2] = (byte)contrast;
 					report[3] = (byte)saturationR;
 					report[4] = (byte)value;
 					report[5] = (byte)saturationB;
@@ -404,8 +404,8 @@ namespace Obvodex.STSeries
 					byte[] report = new byte[7];
 
 					report[0] = 0x66;
-					report[1] = (byte)contrast;
-					report[2] = (byte)brightness;
+					report[1] = (byte)brightness;
+					report[2] = (byte)contrast;
 					report[3] = (byte)value;
 					report[4] = (byte)saturationG;
 					report[5] = (byte)saturationB;
@@ -438,7 +438,7 @@ namespace Obvodex.STSeries
 		{
 			bool didRegion = false;
 
-			if((regionToAdd.RegionNumber > 0) && (regionToAdd.RegionNumber < DisplayRegions.Count))
+			if((regionToAdd.RegionNumber > 0) && (regionToAdd.RegionNumber <= DisplayRegions.Count))
 			{
 				if(DisplayRegions[regionToAdd.RegionNumber-1] != null)
 				{
@@ -624,9 +624,6 @@ namespace Obvodex.STSeries
 						stringSplitter = sReader.ReadLine().Split(new char[]{':'});
 						containerRegion.BackgroundBlue = Byte.Parse(stringSplitter[1]);
 							
-						// removed from profile
-						stringSplitter = sReader.ReadLine().Split(new char[]{':'});
-
 						stringSplitter = sReader.ReadLine().Split(new char[]{':'});
 						containerRegion.InkEnabled = Boolean.Parse(stringSplitter[1]);
 						
@@ -787,8 +784,8 @@ namespace Obvodex.STSeries
 			byte[] report = new byte[7];
 
 			report[0] = 0x66;
-			report[1] = (byte)contrast;
-			report[2] = (byte)brightness;
+			report[1] = (byte)brightness;
+			report[2] = (byte)contrast;
 			report[3] = (byte)saturationR;
 			report[4] = (byte)saturationG;
 			report[5] = (byte)saturationB;
@@ -798,8 +795,8 @@ namespace Obvodex.STSeries
 	
 			Sthid.Instance.GetFeatureReport(ref report, CurrentDevice.DeviceWriteHandle);
 
-			contrast = report[1];
-			brightness = report[2];
+			brightness = report[1];
+			contrast = report[2];
 			saturationR = report[3];
 			saturationG = report[4];
 			saturationB = report[5];

@@ -109,4 +109,64 @@ namespace Obvodex.STSeries
         }
     }
 
+    /// <summary>
+    /// An exception that is thrown when a value or an index is outside its valid range.
+    /// </summary>
+    public class STValueOutOfRangeException : STException
+    {
+        /// <summary>
+        /// A constructor that sets the exception message.
+        /// </summary>
+        /// <param name="msgString">The exception message to use.</param>
+        public STValueOutOfRangeException(string msgString)
+            : base(msgString)
+        {
+        }
+    }
+
+    /// <summary>
+    /// An exception that is thrown when the device is not open, or could not be opened.
+    /// </summary>
+    public class STDeviceNotOpenedException : STException
+    {
+        /// <summary>
+        /// A constructor that sets the exception message.
+        /// </summary>
+        /// <param name="msgString">The exception message to use.</param>
+        public STDeviceNotOpenedException(string msgString)
+            : base(msgString)
+        {
+        }
+    }
+
+    /// <summary>
+    /// An exception that is thrown when the device does not support the requested property or operation.
+    /// </summary>
+    public class STPropertyNotSupportedByDeviceException : STException
+    {
+        /// <summary>
+        /// A constructor that sets the exception message.
+        /// </summary>
+        /// <param name="msgString">The exception message to use.</param>
+        public STPropertyNotSupportedByDeviceException(string msgString)
+            : base(msgString)
+        {
+        }
+    }
+
+    /// <summary>
+    /// An exception that is thrown when a workflow file cannot be parsed.
+    /// </summary>
+    public class STSeriesWorkflowException : STException
+    {
+        /// <summary>
+        /// A constructor that sets the exception message.
+        /// </summary>
+        /// <param name="msgString">The exception message to use.</param>
+        public STSeriesWorkflowException(string msgString)
+            : base(msgString)
+        {
+        }
+    }
+
 }

@@ -895,14 +895,13 @@ namespace Obvodex.STSeries
         /// <param name="pointNumber">This is the point number for removal.</param>
         public void RemovePoint(int stroke, int pointNumber)
         {
-            if (stroke < 0 || stroke > this.signature.Count)
+            if (stroke < 1 || stroke > this.signature.Count)
             {
                 throw new STValueOutOfRangeException("stoke doesn't exist in signature: " + stroke);
             }
 
-            // pointNumber is 1-based. A value of 0 passes this check but then fails in RemoveAt at
-            // index -1.
-            if (pointNumber < 0 || pointNumber > this.signature[stroke - 1].Count)
+            // stroke and pointNumber are 1-based.
+            if (pointNumber < 1 || pointNumber > this.signature[stroke - 1].Count)
             {
                 throw new STValueOutOfRangeException("point doesn't exist in stroke: " + pointNumber);
             }
@@ -918,14 +917,13 @@ namespace Obvodex.STSeries
         /// <param name="pointNumber">The point number in the stroke where the point will be replaced.</param>
         public void Replace(STSignaturePoint signaturePoint, int stroke, int pointNumber)
         {
-            // The upper checks use >=, so the last stroke and the last point of a stroke are
-            // rejected.
-            if (stroke < 1 || stroke >= this.signature.Count)
+            // stroke and pointNumber are 1-based.
+            if (stroke < 1 || stroke > this.signature.Count)
             {
                 throw new STValueOutOfRangeException("stroke is not in the signature: " + stroke);
             }
 
-            if (pointNumber < 1 || pointNumber >= this.signature[stroke - 1].Count)
+            if (pointNumber < 1 || pointNumber > this.signature[stroke - 1].Count)
             {
                 throw new STValueOutOfRangeException("point (" + pointNumber + ") is not in the stroke (" + stroke + ")");
             }
