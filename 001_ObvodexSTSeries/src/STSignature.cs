@@ -620,7 +620,9 @@ namespace Obvodex.STSeries
             this.drawArea = new Bitmap(imageWidthInPixels, imageHeightInPixels, PixelFormat.Format32bppArgb);
             this.DrawSignature();
 
-            Clipboard.SetImage(this.drawArea);
+            // The clipboard gets its own copy: Mono's X11 clipboard keeps the image it is given
+            // and reads it on request, after drawArea is disposed below.
+            Clipboard.SetImage(new Bitmap(this.drawArea));
 
             this.drawArea.Dispose();
         }
