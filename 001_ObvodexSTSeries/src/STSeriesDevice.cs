@@ -214,7 +214,7 @@ namespace Obvodex.STSeries
             report[0] = Sthid.RegionTableReport;
             Sthid.Instance.GetFeatureReport(ref report, DeviceWriteHandle);
 
-            int count = report.Length > 1 ? Math.Min(report[1], (report.Length - 2) / RegionBlockLength) : 0;
+            int count = report.Length > 1 ? Math.Min(Math.Min(report[1], NumberOfRegions), (report.Length - 2) / RegionBlockLength) : 0;
             STSeriesRegion[] regions = new STSeriesRegion[count];
             for (int i = 0; i < count; i++)
             {
