@@ -1,5 +1,3 @@
-using System.Text;
-
 namespace Obvodex.STSeries
 {
     /// <summary>
@@ -43,11 +41,6 @@ namespace Obvodex.STSeries
         public bool InkEnabled { get { return inkEnabled; } set { inkEnabled = value; } }
 
         protected override int ChildReportLength { get { return 1; } }
-
-        protected override StringBuilder AllChildFieldsReady()
-        {
-            return new StringBuilder();
-        }
 
         protected override void WriteChildRegion(byte[] report, int startAt)
         {
