@@ -87,6 +87,7 @@ namespace Obvodex.STSeries.Tests
                 STSeriesDevice device = list.Open();
                 STSeriesDeviceDisplay display = device.CurrentDisplay;
                 string profile = Path.Combine(list.Folder, "profile.txt");
+                device.SetTextButtonProperty(3, STSeriesDevice.ButtonProperty.Caption, "Sign: here");
                 string before = Describe(display);
 
                 display.SaveDisplayToFile(profile);
@@ -94,7 +95,38 @@ namespace Obvodex.STSeries.Tests
                 display.LoadDisplayFromFile(profile);
 
                 Assert.Equal(before, Describe(display));
-                Assert.Contains("Button 3 180 229 46 62 OK", before);
+                Assert.Contains("Button 3 180 229 46 62 Sign: here", before);
+            }
+        }
+
+        [Fact]
+        public void DeletedRegionsAreSavedLoadedSentAndFilledAsEmptySlots()
+        {
+            using (PadList list = new PadList())
+            {
+                STPad.Pad pad = list.Add("ST1550");
+                STSeriesDevice device = list.Open();
+                STSeriesDeviceDisplay display = device.CurrentDisplay;
+                string profile = Path.Combine(list.Folder, "profile.txt");
+
+                display.DeleteRegion(4);
+                // Deleting container 2 also deletes its line, region 5.
+                display.DeleteRegion(2);
+                Assert.Null(display.Regions[4]);
+                display.SaveDisplayToFile(profile);
+
+                STSeriesDeviceDisplay loaded = new STSeriesDeviceDisplay();
+                loaded.LoadDisplayFromFile(profile);
+                Assert.Equal(new[] { "Container", "Container", "Button", null, null }, loaded.Regions.Select(r => r == null ? null : r.RegionType.ToString()));
+
+                display.UploadRegion(4);
+                Assert.Equal(new byte[] { 0x72, 4, 0 }, pad.Stored(0x72).Take(3).ToArray());
+                display.UpdateRegion(5);
+                Assert.Equal(new byte[] { 0x71, 5, 0 }, pad.Stored(0x71).Take(3).ToArray());
+
+                STSeriesButtonRegion button = new STSeriesButtonRegion(device);
+                display.AddRegion(button);
+                Assert.Equal(4, button.RegionNumber);
             }
         }
 

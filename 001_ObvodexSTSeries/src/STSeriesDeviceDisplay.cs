@@ -478,7 +478,7 @@ namespace Obvodex.STSeries
 				{
 					for(int i=0; i<DisplayRegions.Count; i++)
 					{
-						if(((STSeriesRegion)DisplayRegions[i]).RegionType == RegionType.None)
+						if((DisplayRegions[i] == null) || (((STSeriesRegion)DisplayRegions[i]).RegionType == RegionType.None))
 						{
 							regionToAdd.RegionNumber = i + 1;
 							DisplayRegions[i] = regionToAdd;
@@ -517,12 +517,15 @@ namespace Obvodex.STSeries
 		{
 			if((regionNumber > 0) && (regionNumber < Regions.Length +1))
 			{
-				if(((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.Container)
+				if((DisplayRegions[regionNumber-1] != null) && (((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.Container))
 				{
 					DisplayRegions[regionNumber-1] = new STSeriesContainerRegion(currentDevice);
 
 					for(int i=0; i<DisplayRegions.Count; i++)
 					{
+						if(DisplayRegions[i] == null)
+							continue;
+
 						if(((STSeriesRegion)DisplayRegions[i]).RegionType == RegionType.Button)
 						{
 							if(((STSeriesButtonRegion)DisplayRegions[i]).ContainerNumber == regionNumber)
@@ -693,7 +696,7 @@ namespace Obvodex.STSeries
 						stringSplitter = sReader.ReadLine().Split(new char[]{':'});
 						buttonRegion.ContainerNumber = Int32.Parse(stringSplitter[1]);
 
-						stringSplitter = sReader.ReadLine().Split(new char[]{':'});
+						stringSplitter = sReader.ReadLine().Split(new char[]{':'}, 2);
 						buttonRegion.Caption = stringSplitter[1];
 
 						displayRegions.Add(buttonRegion);
@@ -765,7 +768,7 @@ namespace Obvodex.STSeries
 				}
 			}
 
-			if(CurrentDevice.IsOpened)
+			if((CurrentDevice != null) && (CurrentDevice.IsOpened))
 			{
 				if(DisplayRegions.Count < CurrentDevice.NumberOfRegions)
 					for(int i=DisplayRegions.Count; i<CurrentDevice.NumberOfRegions; i++)
@@ -818,7 +821,9 @@ namespace Obvodex.STSeries
 
 				for(int i=0; i<DisplayRegions.Count; i++)
 				{
-					if(((STSeriesRegion)DisplayRegions[i]).RegionType == RegionType.Container)
+					if(DisplayRegions[i] == null)
+						sWriter.WriteLine("None");
+					else if(((STSeriesRegion)DisplayRegions[i]).RegionType == RegionType.Container)
 					{
 						STSeriesContainerRegion containerRegion = (STSeriesContainerRegion)DisplayRegions[i];
 
@@ -927,6 +932,7 @@ namespace Obvodex.STSeries
 			catch
 			{
 				Debug.Assert(false, "Invalid region (" + (regionToUpdate+1) + " in UpdateAllRegions");
+				throw;
 			}
 		}
 
@@ -975,10 +981,16 @@ namespace Obvodex.STSeries
 				report[0] = 0x71;
 				report[1] = (byte)regionNumber;
 
-				if(((STSeriesRegion)DisplayRegions[regionNumber-1]).Visible)
+				// A slot that is empty, or beyond the regions held, goes as an empty region.
+				bool isEmpty = (regionNumber > DisplayRegions.Count) || (DisplayRegions[regionNumber-1] == null);
+
+				if(!isEmpty && ((STSeriesRegion)DisplayRegions[regionNumber-1]).Visible)
 					inHexBitFlag++;
 				
-				if(((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.Container)
+				if(isEmpty)
+				{
+				}
+				else if(((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.Container)
 				{
 					STSeriesContainerRegion containerRegion = (STSeriesContainerRegion)DisplayRegions[regionNumber-1];
 
@@ -1077,7 +1089,7 @@ namespace Obvodex.STSeries
 			
 			if((regionNumber > 0) && (regionNumber <= CurrentDevice.NumberOfRegions))
 			{
-				if(((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.None)
+				if((regionNumber > DisplayRegions.Count) || (DisplayRegions[regionNumber-1] == null) || (((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.None))
 				{
 					byte[] report = new byte[0];
 					
