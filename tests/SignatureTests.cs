@@ -65,15 +65,25 @@ namespace Obvodex.STSeries.Tests
             signature.SaveAsFile(file);
             signature.SaveAsCSV(csv);
 
-            // A pen-up point is saved as a point and a blank line, which loads as a pen-up marker at 0,0.
-            string[] expected = { "10000,10000,PenTipSwitchFingerDown", "30000,50000,PenTipSwitchFingerDown", "30000,50000,PenTipSwitchFingerDown", "0,0,PenTipSwitchFingerUp",
-                "40000,20000,PenTipSwitchFingerDown", "60000,20000,PenTipSwitchFingerDown", "60000,20000,PenTipSwitchFingerDown", "0,0,PenTipSwitchFingerUp" };
+            // A pen-up point is saved as a blank line, which loads as a pen-up marker at 0,0.
+            string[] expected = { "10000,10000,PenTipSwitchFingerDown", "30000,50000,PenTipSwitchFingerDown", "0,0,PenTipSwitchFingerUp",
+                "40000,20000,PenTipSwitchFingerDown", "60000,20000,PenTipSwitchFingerDown", "0,0,PenTipSwitchFingerUp" };
             STSignature fromFile = new STSignature();
             fromFile.GetSignatureFromFile(file);
             Assert.Equal(expected, Points(fromFile));
             STSignature fromCsv = new STSignature();
             fromCsv.GetSignatureFromCSVFile(csv);
             Assert.Equal(expected, Points(fromCsv));
+
+            // Aligned, the pen-up markers move below 0; the file still loads back.
+            fromFile.AlignSignature(STSignature.Align.TopLeft);
+            fromFile.SaveAsFile(file);
+            fromFile.GetSignatureFromFile(file);
+            Assert.Equal("30000,10000,PenTipSwitchFingerDown", Points(fromFile)[3]);
+
+            File.WriteAllText(file, "");
+            fromFile.GetSignatureFromFile(file);
+            Assert.Null(fromFile.GetFirstSignaturePoint());
 
             string png = Path.Combine(folder, "sig.png");
             signature.SaveAsImage(STSignature.ImageType.PNG, 200, 100, png);
@@ -103,6 +113,13 @@ namespace Obvodex.STSeries.Tests
             Assert.Equal("0,0,PenTipSwitchFingerDown", Points(cropped)[0]);
             Assert.Equal("26214,65535,PenTipSwitchFingerDown", Points(cropped)[1]);
             Assert.Equal("65535,16384,PenTipSwitchFingerDown", Points(cropped)[4]);
+
+            // A vertical line has no width: it moves to the left edge and is stretched in height.
+            STSignature line = new STSignature();
+            line.AddPoint(Point(20000, 10000, true));
+            line.AddPoint(Point(20000, 30000, true));
+            line.CropSignature(STSignature.Crop.All);
+            Assert.Equal(new[] { "0,0,PenTipSwitchFingerDown", "0,65535,PenTipSwitchFingerDown" }, Points(line));
         }
 
         [Fact]
@@ -111,17 +128,21 @@ namespace Obvodex.STSeries.Tests
             STSignature signature = TwoStrokes();
             STSignaturePoint replacement = Point(1, 2, true);
 
-            signature.Replace(replacement, 6, 1);
-            Assert.Same(replacement, signature.GetSignaturePoint(6, 1));
+            // Each stroke holds its pen-down points and the pen-up point that ends it.
+            Assert.Equal(STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp, signature.GetSignaturePoint(1, 3).SwitchStatus);
+            Assert.Equal(40000, signature.GetSignaturePoint(2, 1).X);
+
+            signature.Replace(replacement, 2, 3);
+            Assert.Same(replacement, signature.GetSignaturePoint(2, 3));
             Assert.Throws<STValueOutOfRangeException>(() => signature.Replace(replacement, 0, 1));
-            Assert.Throws<STValueOutOfRangeException>(() => signature.Replace(replacement, 1, 2));
-            Assert.Throws<STValueOutOfRangeException>(() => signature.Replace(replacement, 8, 1));
+            Assert.Throws<STValueOutOfRangeException>(() => signature.Replace(replacement, 1, 4));
+            Assert.Throws<STValueOutOfRangeException>(() => signature.Replace(replacement, 4, 1));
 
             signature.RemovePoint(1, 1);
-            Assert.Null(signature.GetSignaturePoint(1, 1));
+            Assert.Equal(30000, signature.GetSignaturePoint(1, 1).X);
             Assert.Throws<STValueOutOfRangeException>(() => signature.RemovePoint(0, 1));
             Assert.Throws<STValueOutOfRangeException>(() => signature.RemovePoint(2, 0));
-            Assert.Throws<STValueOutOfRangeException>(() => signature.RemovePoint(2, 2));
+            Assert.Throws<STValueOutOfRangeException>(() => signature.RemovePoint(3, 1));
         }
 
         [Fact]

@@ -409,6 +409,8 @@ namespace Obvodex.STSeries
 
                 lastPoint = currentPoint;
             }
+
+            g.Dispose();
         }
 
         /// <summary>
@@ -433,12 +435,11 @@ namespace Obvodex.STSeries
             //add the signaturePoint to the end of the signature list inside the last object of the stroke list
             this.signature[this.signature.Count - 1].Add(signaturePoint);
 
-            //If the last stroke isn't empty create a new one.
-            if (this.signature[this.signature.Count - 1].Count != 0)
+            //If the pen was lifted the stroke ends: create a new one.
+            if (signaturePoint.SwitchStatus == STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp)
             {
-                // The stroke that was just added to is never empty at this point, so every call
-                // opens a new empty stroke. Each stored stroke therefore holds exactly one point,
-                // and an empty stroke always sits at the end.
+                // A stroke therefore holds its pen-down points and the pen-up point that ends it,
+                // and an empty stroke sits at the end after a pen-up point.
                 this.signature.Add(new List<STSignaturePoint>());
             }
         }
@@ -642,9 +643,9 @@ namespace Obvodex.STSeries
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
                         // Points are scaled linearly so that XMin moves to 0 while XMax stays
-                        // where it is; a point at XMax gets a delta of 0. If XMax equals XMin, the
-                        // division is by zero.
-                        double tempPercent = (double)(this.signature[i][j].X - currentBoundry.XMin) / (double)(currentBoundry.XMax - currentBoundry.XMin);
+                        // where it is; a point at XMax gets a delta of 0. A box with no width
+                        // (one X for all points) counts every point at XMin, so it moves to 0.
+                        double tempPercent = currentBoundry.XMax == currentBoundry.XMin ? 0 : (double)(this.signature[i][j].X - currentBoundry.XMin) / (double)(currentBoundry.XMax - currentBoundry.XMin);
                         double inverseTempPercent = 1.0 - tempPercent;
                         double tempDelta = inverseTempPercent * currentBoundry.XMin;
 
@@ -663,7 +664,7 @@ namespace Obvodex.STSeries
                 {
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
-                        double tempPercent = (double)(this.signature[i][j].X - currentBoundry.XMin) / (double)(currentBoundry.XMax - currentBoundry.XMin);
+                        double tempPercent = currentBoundry.XMax == currentBoundry.XMin ? 0 : (double)(this.signature[i][j].X - currentBoundry.XMin) / (double)(currentBoundry.XMax - currentBoundry.XMin);
                         // The point at XMin stays put and the point at XMax moves to 65535. For
                         // example, with XMax 60000, the right edge gains 5535.
                         double tempDelta = tempPercent * (65535 - currentBoundry.XMax);
@@ -682,7 +683,7 @@ namespace Obvodex.STSeries
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
                         // Same stretch as Left, applied to Y: YMin moves to 0.
-                        double tempPercent = (double)(this.signature[i][j].Y - currentBoundry.YMin) / (double)(currentBoundry.YMax - currentBoundry.YMin);
+                        double tempPercent = currentBoundry.YMax == currentBoundry.YMin ? 0 : (double)(this.signature[i][j].Y - currentBoundry.YMin) / (double)(currentBoundry.YMax - currentBoundry.YMin);
                         double inverseTempPercent = 1.0 - tempPercent;
                         double tempDelta = inverseTempPercent * currentBoundry.YMin;
 
@@ -699,7 +700,7 @@ namespace Obvodex.STSeries
                 {
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
-                        double tempPercent = (double)(this.signature[i][j].Y - currentBoundry.YMin) / (double)(currentBoundry.YMax - currentBoundry.YMin);
+                        double tempPercent = currentBoundry.YMax == currentBoundry.YMin ? 0 : (double)(this.signature[i][j].Y - currentBoundry.YMin) / (double)(currentBoundry.YMax - currentBoundry.YMin);
                         double tempDelta = tempPercent * (65535 - currentBoundry.YMax);
 
                         this.signature[i][j].Y += (int)Math.Round(tempDelta);
@@ -726,39 +727,44 @@ namespace Obvodex.STSeries
             STSignaturePoint tempSignaturePoint;
             String readLine = String.Empty;
 
-            while ((readLine = readFile.ReadLine()) != null)
+            try
             {
-                tempSignaturePoint = new STSignaturePoint();
-
-                // A blank line becomes a pen-up point at 0,0, which marks a break between strokes.
-                // Each non-blank line must hold at least six comma-separated fields, or indexing
-                // or parsing throws.
-                if (readLine != String.Empty)
+                while ((readLine = readFile.ReadLine()) != null)
                 {
-                    String[] components = readLine.Split(',');
-                    tempSignaturePoint.X = Int32.Parse(components[0]);
-                    tempSignaturePoint.Y = Int32.Parse(components[1]);
-                    tempSignaturePoint.A = Byte.Parse(components[2]);
-                    tempSignaturePoint.R = Byte.Parse(components[3]);
-                    tempSignaturePoint.G = Byte.Parse(components[4]);
-                    tempSignaturePoint.B = Byte.Parse(components[5]);
-                    tempSignaturePoint.SwitchStatus = STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerDown;
-                }
-                else
-                {
-                    tempSignaturePoint.X = 0;
-                    tempSignaturePoint.Y = 0;
-                    tempSignaturePoint.SwitchStatus = STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp;
-                    tempSignaturePoint.A = 255;
-                    tempSignaturePoint.R = 0;
-                    tempSignaturePoint.G = 0;
-                    tempSignaturePoint.B = 0;
-                }
+                    tempSignaturePoint = new STSignaturePoint();
 
-                this.AddPoint(tempSignaturePoint);
+                    // A blank line becomes a pen-up point at 0,0, which marks a break between strokes.
+                    // Each non-blank line must hold at least six comma-separated fields, or indexing
+                    // or parsing throws.
+                    if (readLine != String.Empty)
+                    {
+                        String[] components = readLine.Split(',');
+                        tempSignaturePoint.X = Int32.Parse(components[0]);
+                        tempSignaturePoint.Y = Int32.Parse(components[1]);
+                        tempSignaturePoint.A = Byte.Parse(components[2]);
+                        tempSignaturePoint.R = Byte.Parse(components[3]);
+                        tempSignaturePoint.G = Byte.Parse(components[4]);
+                        tempSignaturePoint.B = Byte.Parse(components[5]);
+                        tempSignaturePoint.SwitchStatus = STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerDown;
+                    }
+                    else
+                    {
+                        tempSignaturePoint.X = 0;
+                        tempSignaturePoint.Y = 0;
+                        tempSignaturePoint.SwitchStatus = STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp;
+                        tempSignaturePoint.A = 255;
+                        tempSignaturePoint.R = 0;
+                        tempSignaturePoint.G = 0;
+                        tempSignaturePoint.B = 0;
+                    }
+
+                    this.AddPoint(tempSignaturePoint);
+                }
             }
-
-            readFile.Close();
+            finally
+            {
+                readFile.Close();
+            }
         }
 
         /// <summary>
@@ -783,48 +789,53 @@ namespace Obvodex.STSeries
             // Only the first line is read to detect the format; the file is then reopened to parse
             // it from the start.
             readFile.Close();
-            // If the first line has neither ',' nor '-', nothing is loaded and the signature is
-            // left empty. An empty file returns null here, so the Contains call throws.
-            if (tempLine.Contains(",") || tempLine.Contains("-"))
+            // If the file is empty or its first line has neither ',' nor '-', nothing is loaded and
+            // the signature is left empty.
+            if (tempLine != null && (tempLine.Contains(",") || tempLine.Contains("-")))
             {
                 readFile = filePath.OpenText();
 
                 STSignaturePoint tempSignaturePoint;
                 String readLine = String.Empty;
 
-                while ((readLine = readFile.ReadLine()) != null)
+                try
                 {
-                    tempSignaturePoint = new STSignaturePoint();
-
-                    if (readLine != String.Empty)
+                    while ((readLine = readFile.ReadLine()) != null)
                     {
-                        // Splitting on ',', '-' and ' ' accepts both the "x,y-a r g b" layout and
-                        // plain CSV. A negative number would add an extra empty field and shift
-                        // the columns.
-                        String[] components = readLine.Split(',', '-', ' ');
-                        tempSignaturePoint.X = Int32.Parse(components[0]);
-                        tempSignaturePoint.Y = Int32.Parse(components[1]);
-                        tempSignaturePoint.A = Byte.Parse(components[2]);
-                        tempSignaturePoint.R = Byte.Parse(components[3]);
-                        tempSignaturePoint.G = Byte.Parse(components[4]);
-                        tempSignaturePoint.B = Byte.Parse(components[5]);
-                        tempSignaturePoint.SwitchStatus = STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerDown;
-                    }
-                    else
-                    {
-                        tempSignaturePoint.X = 0;
-                        tempSignaturePoint.Y = 0;
-                        tempSignaturePoint.SwitchStatus = STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp;
-                        tempSignaturePoint.A = 255;
-                        tempSignaturePoint.R = 0;
-                        tempSignaturePoint.G = 0;
-                        tempSignaturePoint.B = 0;
-                    }
+                        tempSignaturePoint = new STSignaturePoint();
 
-                    this.AddPoint(tempSignaturePoint);
+                        if (readLine != String.Empty)
+                        {
+                            // Splitting on ',', '-' and ' ' accepts both the "x,y-a r g b" layout and
+                            // plain CSV. A negative number would add an extra empty field and shift
+                            // the columns.
+                            String[] components = readLine.Split(',', '-', ' ');
+                            tempSignaturePoint.X = Int32.Parse(components[0]);
+                            tempSignaturePoint.Y = Int32.Parse(components[1]);
+                            tempSignaturePoint.A = Byte.Parse(components[2]);
+                            tempSignaturePoint.R = Byte.Parse(components[3]);
+                            tempSignaturePoint.G = Byte.Parse(components[4]);
+                            tempSignaturePoint.B = Byte.Parse(components[5]);
+                            tempSignaturePoint.SwitchStatus = STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerDown;
+                        }
+                        else
+                        {
+                            tempSignaturePoint.X = 0;
+                            tempSignaturePoint.Y = 0;
+                            tempSignaturePoint.SwitchStatus = STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp;
+                            tempSignaturePoint.A = 255;
+                            tempSignaturePoint.R = 0;
+                            tempSignaturePoint.G = 0;
+                            tempSignaturePoint.B = 0;
+                        }
+
+                        this.AddPoint(tempSignaturePoint);
+                    }
                 }
-
-                readFile.Close();
+                finally
+                {
+                    readFile.Close();
+                }
             }
         }
 
@@ -950,15 +961,17 @@ namespace Obvodex.STSeries
                 {
                     for (int pnt = 0; pnt < this.signature[stroke].Count; ++pnt)
                     {
-                        signatureFile.WriteLine("" + this.signature[stroke][pnt].X + ","
-                                     + this.signature[stroke][pnt].Y + ","
-                                     + this.signature[stroke][pnt].A + ","
-                                     + this.signature[stroke][pnt].R + ","
-                                     + this.signature[stroke][pnt].G + ","
-                                     + this.signature[stroke][pnt].B);
-                        // A blank line is written after each pen-up point, which the readers parse
-                        // as a stroke break. The pen-up point's own coordinates are also written,
-                        // so a load does not reproduce the same points exactly.
+                        // A pen-up point is written as a blank line alone, which the readers parse
+                        // as a stroke break (a pen-up point at 0,0).
+                        if (this.signature[stroke][pnt].SwitchStatus != STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp)
+                        {
+                            signatureFile.WriteLine("" + this.signature[stroke][pnt].X + ","
+                                         + this.signature[stroke][pnt].Y + ","
+                                         + this.signature[stroke][pnt].A + ","
+                                         + this.signature[stroke][pnt].R + ","
+                                         + this.signature[stroke][pnt].G + ","
+                                         + this.signature[stroke][pnt].B);
+                        }
                         if (this.signature[stroke][pnt].SwitchStatus == STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp)
                         {
                             signatureFile.WriteLine();
@@ -996,13 +1009,17 @@ namespace Obvodex.STSeries
                     for (int pnt = 0; pnt < this.signature[stroke].Count; ++pnt)
                     {
                         // The "x,y-a r g b" layout written here is what GetSignatureFromFile
-                        // detects from the ',' or '-' in the first line.
-                        signatureFile.WriteLine("" + this.signature[stroke][pnt].X + ","
-                                        + this.signature[stroke][pnt].Y + "-"
-                                        + this.signature[stroke][pnt].A + " "
-                                        + this.signature[stroke][pnt].R + " "
-                                        + this.signature[stroke][pnt].G + " "
-                                        + this.signature[stroke][pnt].B);
+                        // detects from the ',' or '-' in the first line. A pen-up point is written
+                        // as a blank line alone.
+                        if (this.signature[stroke][pnt].SwitchStatus != STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp)
+                        {
+                            signatureFile.WriteLine("" + this.signature[stroke][pnt].X + ","
+                                            + this.signature[stroke][pnt].Y + "-"
+                                            + this.signature[stroke][pnt].A + " "
+                                            + this.signature[stroke][pnt].R + " "
+                                            + this.signature[stroke][pnt].G + " "
+                                            + this.signature[stroke][pnt].B);
+                        }
                         if (this.signature[stroke][pnt].SwitchStatus == STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp)
                         {
                             signatureFile.WriteLine();
@@ -1064,6 +1081,7 @@ namespace Obvodex.STSeries
             catch (ArgumentException)
             {
                 Debug.Assert(false, "Bad argument passed to BitMap constructor");
+                throw;
             }
 
             this.DrawSignature();
@@ -1130,9 +1148,10 @@ namespace Obvodex.STSeries
             {
                 throw new IOException("Exception while SaveAsImage. " + e.ToString() + ":" + e.Message);
             }
-
-            // If Save throws, this line is skipped and the bitmap is not disposed.
-            this.drawArea.Dispose();
+            finally
+            {
+                this.drawArea.Dispose();
+            }
         }
 
         /// <summary>
@@ -1158,6 +1177,7 @@ namespace Obvodex.STSeries
             catch (ArgumentException)
             {
                 Debug.Assert(false, "Bad argument passed to BitMap constructor");
+                throw;
             }
 
             this.DrawSignature();
