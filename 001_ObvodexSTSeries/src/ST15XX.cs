@@ -79,46 +79,49 @@ namespace Obvodex.STSeries
         /// Sends the whole image as one report at 1 bit per pixel.
         /// </summary>
         public override void RenderImageAsBW(string imageFileName,ushort xPosition, ushort yPosition) {
-            Image i = Image.FromFile(imageFileName);
-            Bitmap b = new Bitmap(i);
-            // The file is decoded before validation, so a missing or unreadable file fails here
-            // rather than with STRenderImageException.
-            CheckImageParameters(b.Width, b.Height, xPosition, yPosition);
-
-            int pc = 10; //10 is the byte position where the pixel data begins
-            int bc = 0; //0 is the bit position for the next pixel
-
-            //convert all pixels into black or white for 1 bit pixels
-
-            //this can hold 2039 bytes for a pixel depth of 1 bit plus 10 for the header.
-            byte[] reportData = new byte[2039 + pc];
-
-            GetRenderImageHeader(reportData, 1, b.Width, b.Height,xPosition, yPosition);
-
-            //iterate throught the columns
-            for (int x = 0; x < b.Width; x++)
+            // The file and the bitmap are released when the image is sent or refused.
+            using (Image i = Image.FromFile(imageFileName))
+            using (Bitmap b = new Bitmap(i))
             {
-                for (int y = 0; y < b.Height; y++)
+                // The file is decoded before validation, so a missing or unreadable file fails here
+                // rather than with STRenderImageException.
+                CheckImageParameters(b.Width, b.Height, xPosition, yPosition);
+
+                int pc = 10; //10 is the byte position where the pixel data begins
+                int bc = 0; //0 is the bit position for the next pixel
+
+                //convert all pixels into black or white for 1 bit pixels
+
+                //this can hold 2039 bytes for a pixel depth of 1 bit plus 10 for the header.
+                byte[] reportData = new byte[2039 + pc];
+
+                GetRenderImageHeader(reportData, 1, b.Width, b.Height,xPosition, yPosition);
+
+                //iterate throught the columns
+                for (int x = 0; x < b.Width; x++)
                 {
-                    Color p = b.GetPixel(x, y);
-                    // A pixel is black when the average of its channels is below 128. Alpha is
-                    // ignored.
-                    bool isBlack = (((p.R + p.G + p.B) / 3) < 128);
-
-                    if (isBlack)
+                    for (int y = 0; y < b.Height; y++)
                     {
-                        reportData[pc] |= (byte)(1 << (7 - bc));
-                    }
-                    bc++;
+                        Color p = b.GetPixel(x, y);
+                        // A pixel is black when the average of its channels is below 128. Alpha is
+                        // ignored.
+                        bool isBlack = (((p.R + p.G + p.B) / 3) < 128);
 
-                    if (bc == 8)
-                    {
-                        pc++;
-                        bc = 0;
+                        if (isBlack)
+                        {
+                            reportData[pc] |= (byte)(1 << (7 - bc));
+                        }
+                        bc++;
+
+                        if (bc == 8)
+                        {
+                            pc++;
+                            bc = 0;
+                        }
                     }
                 }
+                Sthid.Instance.SetFeatureReport(reportData, this.DeviceWriteHandle);
             }
-            Sthid.Instance.SetFeatureReport(reportData, this.DeviceWriteHandle);
         }
 
         /// <summary>
@@ -126,65 +129,68 @@ namespace Obvodex.STSeries
         /// </summary>
         public override void RenderImageAsGray(string imageFileName, ushort xPosition, ushort yPosition)
         {
-            Image i = Image.FromFile(imageFileName);
-            Bitmap b = new Bitmap(i);
-            CheckImageParameters(b.Width, b.Height, xPosition, yPosition);
-
-            int availableUsableDataLength = 2039;
-            // 2039 bytes hold 4078 four-bit pixels.
-            double bytesPerRow = availableUsableDataLength * 2; // 2 pixels per byte
-            // Each slice is as wide as a report can hold: with a height of 64, 4078 / 64 gives
-            // 63 columns, so a 191-column image goes as 63, 63, 63 and 2 columns.
-            int sliceWidth = (int)Math.Floor(bytesPerRow / b.Height);
-            //to be safe we have to send multiple vertical slices
-            int rows = (int)Math.Ceiling((double)b.Width / (double)sliceWidth);
-
-            for (int rowIndex = 0; rowIndex < rows; rowIndex++)
+            // The file and the bitmap are released when the image is sent or refused.
+            using (Image i = Image.FromFile(imageFileName))
+            using (Bitmap b = new Bitmap(i))
             {
+                CheckImageParameters(b.Width, b.Height, xPosition, yPosition);
 
-                int pc = 10; //10 is the byte position the pixel data begins
-                int bc = 0; //0 is the bit position for the next pixel, this aligns with least significant 4 bits
+                int availableUsableDataLength = 2039;
+                // 2039 bytes hold 4078 four-bit pixels.
+                double bytesPerRow = availableUsableDataLength * 2; // 2 pixels per byte
+                // Each slice is as wide as a report can hold: with a height of 64, 4078 / 64 gives
+                // 63 columns, so a 191-column image goes as 63, 63, 63 and 2 columns.
+                int sliceWidth = (int)Math.Floor(bytesPerRow / b.Height);
+                //to be safe we have to send multiple vertical slices
+                int rows = (int)Math.Ceiling((double)b.Width / (double)sliceWidth);
 
-                //this can hold 2039 bytes for a pixel depth of 4 bit plus the mandatory 10 for the header.
-                byte[] reportData = new byte[availableUsableDataLength + pc];
-
-                // we lay out the x position of the slice and its width in pixels
-                ushort sliceX = (ushort)(sliceWidth * rowIndex);
-                // The last slice always ends at the image width, so it holds the leftover columns,
-                // never more than sliceWidth.
-                int sliceEnd = (rowIndex + 1) != rows ? sliceWidth * (rowIndex + 1) : sliceX + (b.Width - sliceX);
-                int renderSliceWidth = sliceEnd - sliceX;
-
-                // The header position is the slice offset added to the requested x position.
-                GetRenderImageHeader(reportData, 4, renderSliceWidth, b.Height, (ushort)(sliceX + (ushort)xPosition), yPosition);
-
-                //iterate throught the columns
-                for (int x = sliceX; x < sliceEnd; x++)
+                for (int rowIndex = 0; rowIndex < rows; rowIndex++)
                 {
-                    for (int y = 0; y < b.Height; y++)
-                    {
-                        Color p = b.GetPixel(x, y);
-                        // The channel average maps to 0 to 15. 255 gives 15, 128 gives 8 (7.53
-                        // rounded), and 0 gives 0.
-                        double RGB = (p.R + p.G + p.B) / 3.0;
-                        double rect = RGB / 255.0;
-                        int grayCode = (int)Math.Round(rect * 15.0);
-                        // Two pixels share each byte. The first pixel goes in the low nibble, the
-                        // second in the high nibble.
-                        reportData[pc] |= (byte)(grayCode << bc);
-                        if (bc == 4)
-                        {
-                            bc = 0;
-                            pc++;
-                        }
-                        else
-                        {
-                            bc += 4;
-                        }
 
+                    int pc = 10; //10 is the byte position the pixel data begins
+                    int bc = 0; //0 is the bit position for the next pixel, this aligns with least significant 4 bits
+
+                    //this can hold 2039 bytes for a pixel depth of 4 bit plus the mandatory 10 for the header.
+                    byte[] reportData = new byte[availableUsableDataLength + pc];
+
+                    // we lay out the x position of the slice and its width in pixels
+                    ushort sliceX = (ushort)(sliceWidth * rowIndex);
+                    // The last slice always ends at the image width, so it holds the leftover columns,
+                    // never more than sliceWidth.
+                    int sliceEnd = (rowIndex + 1) != rows ? sliceWidth * (rowIndex + 1) : sliceX + (b.Width - sliceX);
+                    int renderSliceWidth = sliceEnd - sliceX;
+
+                    // The header position is the slice offset added to the requested x position.
+                    GetRenderImageHeader(reportData, 4, renderSliceWidth, b.Height, (ushort)(sliceX + (ushort)xPosition), yPosition);
+
+                    //iterate throught the columns
+                    for (int x = sliceX; x < sliceEnd; x++)
+                    {
+                        for (int y = 0; y < b.Height; y++)
+                        {
+                            Color p = b.GetPixel(x, y);
+                            // The channel average maps to 0 to 15. 255 gives 15, 128 gives 8 (7.53
+                            // rounded), and 0 gives 0.
+                            double RGB = (p.R + p.G + p.B) / 3.0;
+                            double rect = RGB / 255.0;
+                            int grayCode = (int)Math.Round(rect * 15.0);
+                            // Two pixels share each byte. The first pixel goes in the low nibble, the
+                            // second in the high nibble.
+                            reportData[pc] |= (byte)(grayCode << bc);
+                            if (bc == 4)
+                            {
+                                bc = 0;
+                                pc++;
+                            }
+                            else
+                            {
+                                bc += 4;
+                            }
+
+                        }
                     }
+                    Sthid.Instance.SetFeatureReport(reportData, this.DeviceWriteHandle);
                 }
-                Sthid.Instance.SetFeatureReport(reportData, this.DeviceWriteHandle);
             }
         }
 
