@@ -63,10 +63,11 @@ namespace Obvodex.STSeries
 		public int UnregisterForCardSwipedEvent(object sender, CardSwipedEventHandler target)
 		{
 			int iRetval = -1;
-			// Removing a handler that was never added leaves the event unchanged, but the counter
-			// below still drops by one, down to a floor of 0.
+			// Removing a handler that was never added leaves the event unchanged, and the count too.
+			CardSwipedEventHandler registered = CardSwipedEvent;
 			CardSwipedEvent -= target;
-			IsRegisteredForCardSwipedEvent -= 1;
+			if(CardSwipedEvent != registered)
+				IsRegisteredForCardSwipedEvent -= 1;
 			iRetval = 0;//success
 			return iRetval;
 		}

@@ -146,7 +146,6 @@ namespace Obvodex.STSeries.Examples.Csharp
 		}
 		/// <summary>
 		/// Does nothing unless a pad is open, so calling it twice or after an unplug is harmless.
-		/// The card reader listener is left registered here.
 		/// </summary>
 		public void Stop()
 		{
@@ -155,6 +154,7 @@ namespace Obvodex.STSeries.Examples.Csharp
 				selectedDevice.UnregisterForButtonSelectedEvent(this, buttonTarget);
 				selectedDevice.UnregisterForContainerSelectedEvent(this, containerTarget);
 				selectedDevice.UnregisterForDeviceUnpluggedEvent(this, unpluggedTarget);
+				selectedDevice.CardReader.UnregisterForCardSwipedEvent(this, swipeTarget);
 				selectedDevice.StopReading();
 				// clear our display surface
 				selectedDevice.CurrentDisplay.ClearDisplay();
