@@ -413,8 +413,10 @@ namespace Obvodex.STSeries
 
         public override void UnregisterForButtonSelectedEvent(object sender, ButtonSelectedEventHandler target)
         {
+            ButtonSelectedEventHandler registered = ButtonEvent;
             ButtonEvent -= target;
-            IsRegisteredForButtonSelectedEvent -= 1;
+            if (ButtonEvent != registered)
+                IsRegisteredForButtonSelectedEvent -= 1;
         }
 
         public override void RegisterForContainerSelectedEvent(object sender, ContainerSelectedEventHandler target)
@@ -425,8 +427,10 @@ namespace Obvodex.STSeries
 
         public override void UnregisterForContainerSelectedEvent(object sender, ContainerSelectedEventHandler target)
         {
+            ContainerSelectedEventHandler registered = ContainerEvent;
             ContainerEvent -= target;
-            IsRegisteredForContainerSelectedEvent -= 1;
+            if (ContainerEvent != registered)
+                IsRegisteredForContainerSelectedEvent -= 1;
         }
 
         public override void RegisterForDeviceUnpluggedEvent(object sender, EventHandler target)
@@ -437,8 +441,10 @@ namespace Obvodex.STSeries
 
         public override void UnregisterForDeviceUnpluggedEvent(object sender, EventHandler target)
         {
+            EventHandler registered = DeviceUnpluggedEvent;
             DeviceUnpluggedEvent -= target;
-            IsRegisteredForDeviceUnpluggedEvent -= 1;
+            if (DeviceUnpluggedEvent != registered)
+                IsRegisteredForDeviceUnpluggedEvent -= 1;
         }
 
         public override void RegisterForFirmwareDownloadStatusEvent(object sender, FirmwareDownloadStatusEventHandler target)
@@ -449,8 +455,10 @@ namespace Obvodex.STSeries
 
         public override void UnregisterForFirmwareDownloadStatusEvent(object sender, FirmwareDownloadStatusEventHandler target)
         {
+            FirmwareDownloadStatusEventHandler registered = FirmwareDownloadStatusEvent;
             FirmwareDownloadStatusEvent -= target;
-            IsRegisteredForFirmwareDownloadStatusEvent -= 1;
+            if (FirmwareDownloadStatusEvent != registered)
+                IsRegisteredForFirmwareDownloadStatusEvent -= 1;
         }
 
         /// <summary>
