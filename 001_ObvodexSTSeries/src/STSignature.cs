@@ -972,7 +972,7 @@ namespace Obvodex.STSeries
                                          + this.signature[stroke][pnt].G + ","
                                          + this.signature[stroke][pnt].B);
                         }
-                        if (this.signature[stroke][pnt].SwitchStatus == STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp)
+                        else
                         {
                             signatureFile.WriteLine();
                         }
@@ -1020,7 +1020,7 @@ namespace Obvodex.STSeries
                                             + this.signature[stroke][pnt].G + " "
                                             + this.signature[stroke][pnt].B);
                         }
-                        if (this.signature[stroke][pnt].SwitchStatus == STSignaturePoint.InputDeviceStatus.PenTipSwitchFingerUp)
+                        else
                         {
                             signatureFile.WriteLine();
                         }
