@@ -8,7 +8,7 @@ namespace Obvodex.STSeries
     /// This is an abstract class that is used to group common devices 
     /// that do support image rendering
     /// </summary>
-    public abstract class ST15XX : Obvodex.STSeries.STSeriesDevice
+    public abstract class ST15XX : STSeriesDevice
     {
         /// <summary>
         /// Image-capable models also report a 16-bit input range on both axes.
@@ -80,43 +80,43 @@ namespace Obvodex.STSeries
         /// </summary>
         public override void RenderImageAsBW(string imageFileName,ushort xPosition, ushort yPosition) {
             // The file and the bitmap are released when the image is sent or refused.
-            using (Image i = Image.FromFile(imageFileName))
-            using (Bitmap b = new Bitmap(i))
+            using (Image image = Image.FromFile(imageFileName))
+            using (Bitmap bitmap = new Bitmap(image))
             {
                 // The file is decoded before validation, so a missing or unreadable file fails here
                 // rather than with STRenderImageException.
-                CheckImageParameters(b.Width, b.Height, xPosition, yPosition);
+                CheckImageParameters(bitmap.Width, bitmap.Height, xPosition, yPosition);
 
-                int pc = 10; //10 is the byte position where the pixel data begins
-                int bc = 0; //0 is the bit position for the next pixel
+                int byteIndex = 10; //10 is the byte position where the pixel data begins
+                int bitIndex = 0; //0 is the bit position for the next pixel
 
                 //convert all pixels into black or white for 1 bit pixels
 
                 //this can hold 2039 bytes for a pixel depth of 1 bit plus 10 for the header.
-                byte[] reportData = new byte[2039 + pc];
+                byte[] reportData = new byte[2039 + byteIndex];
 
-                GetRenderImageHeader(reportData, 1, b.Width, b.Height,xPosition, yPosition);
+                GetRenderImageHeader(reportData, 1, bitmap.Width, bitmap.Height,xPosition, yPosition);
 
                 //iterate throught the columns
-                for (int x = 0; x < b.Width; x++)
+                for (int x = 0; x < bitmap.Width; x++)
                 {
-                    for (int y = 0; y < b.Height; y++)
+                    for (int y = 0; y < bitmap.Height; y++)
                     {
-                        Color p = b.GetPixel(x, y);
+                        Color pixel = bitmap.GetPixel(x, y);
                         // A pixel is black when the average of its channels is below 128. Alpha is
                         // ignored.
-                        bool isBlack = (((p.R + p.G + p.B) / 3) < 128);
+                        bool isBlack = (((pixel.R + pixel.G + pixel.B) / 3) < 128);
 
                         if (isBlack)
                         {
-                            reportData[pc] |= (byte)(1 << (7 - bc));
+                            reportData[byteIndex] |= (byte)(1 << (7 - bitIndex));
                         }
-                        bc++;
+                        bitIndex++;
 
-                        if (bc == 8)
+                        if (bitIndex == 8)
                         {
-                            pc++;
-                            bc = 0;
+                            byteIndex++;
+                            bitIndex = 0;
                         }
                     }
                 }
@@ -130,61 +130,61 @@ namespace Obvodex.STSeries
         public override void RenderImageAsGray(string imageFileName, ushort xPosition, ushort yPosition)
         {
             // The file and the bitmap are released when the image is sent or refused.
-            using (Image i = Image.FromFile(imageFileName))
-            using (Bitmap b = new Bitmap(i))
+            using (Image image = Image.FromFile(imageFileName))
+            using (Bitmap bitmap = new Bitmap(image))
             {
-                CheckImageParameters(b.Width, b.Height, xPosition, yPosition);
+                CheckImageParameters(bitmap.Width, bitmap.Height, xPosition, yPosition);
 
                 int availableUsableDataLength = 2039;
                 // 2039 bytes hold 4078 four-bit pixels.
-                double bytesPerRow = availableUsableDataLength * 2; // 2 pixels per byte
+                double pixelsPerReport = availableUsableDataLength * 2; // 2 pixels per byte
                 // Each slice is as wide as a report can hold: with a height of 64, 4078 / 64 gives
                 // 63 columns, so a 191-column image goes as 63, 63, 63 and 2 columns.
-                int sliceWidth = (int)Math.Floor(bytesPerRow / b.Height);
+                int sliceWidth = (int)Math.Floor(pixelsPerReport / bitmap.Height);
                 //to be safe we have to send multiple vertical slices
-                int rows = (int)Math.Ceiling((double)b.Width / (double)sliceWidth);
+                int slices = (int)Math.Ceiling((double)bitmap.Width / sliceWidth);
 
-                for (int rowIndex = 0; rowIndex < rows; rowIndex++)
+                for (int sliceIndex = 0; sliceIndex < slices; sliceIndex++)
                 {
 
-                    int pc = 10; //10 is the byte position the pixel data begins
-                    int bc = 0; //0 is the bit position for the next pixel, this aligns with least significant 4 bits
+                    int byteIndex = 10; //10 is the byte position the pixel data begins
+                    int bitIndex = 0; //0 is the bit position for the next pixel, this aligns with least significant 4 bits
 
                     //this can hold 2039 bytes for a pixel depth of 4 bit plus the mandatory 10 for the header.
-                    byte[] reportData = new byte[availableUsableDataLength + pc];
+                    byte[] reportData = new byte[availableUsableDataLength + byteIndex];
 
                     // we lay out the x position of the slice and its width in pixels
-                    ushort sliceX = (ushort)(sliceWidth * rowIndex);
+                    ushort sliceX = (ushort)(sliceWidth * sliceIndex);
                     // The last slice always ends at the image width, so it holds the leftover columns,
                     // never more than sliceWidth.
-                    int sliceEnd = (rowIndex + 1) != rows ? sliceWidth * (rowIndex + 1) : sliceX + (b.Width - sliceX);
+                    int sliceEnd = (sliceIndex + 1) != slices ? sliceWidth * (sliceIndex + 1) : bitmap.Width;
                     int renderSliceWidth = sliceEnd - sliceX;
 
                     // The header position is the slice offset added to the requested x position.
-                    GetRenderImageHeader(reportData, 4, renderSliceWidth, b.Height, (ushort)(sliceX + (ushort)xPosition), yPosition);
+                    GetRenderImageHeader(reportData, 4, renderSliceWidth, bitmap.Height, (ushort)(sliceX + xPosition), yPosition);
 
                     //iterate throught the columns
                     for (int x = sliceX; x < sliceEnd; x++)
                     {
-                        for (int y = 0; y < b.Height; y++)
+                        for (int y = 0; y < bitmap.Height; y++)
                         {
-                            Color p = b.GetPixel(x, y);
+                            Color pixel = bitmap.GetPixel(x, y);
                             // The channel average maps to 0 to 15. 255 gives 15, 128 gives 8 (7.53
                             // rounded), and 0 gives 0.
-                            double RGB = (p.R + p.G + p.B) / 3.0;
-                            double rect = RGB / 255.0;
-                            int grayCode = (int)Math.Round(rect * 15.0);
+                            double average = (pixel.R + pixel.G + pixel.B) / 3.0;
+                            double lightness = average / 255.0;
+                            int grayCode = (int)Math.Round(lightness * 15.0);
                             // Two pixels share each byte. The first pixel goes in the low nibble, the
                             // second in the high nibble.
-                            reportData[pc] |= (byte)(grayCode << bc);
-                            if (bc == 4)
+                            reportData[byteIndex] |= (byte)(grayCode << bitIndex);
+                            if (bitIndex == 4)
                             {
-                                bc = 0;
-                                pc++;
+                                bitIndex = 0;
+                                byteIndex++;
                             }
                             else
                             {
-                                bc += 4;
+                                bitIndex += 4;
                             }
 
                         }
