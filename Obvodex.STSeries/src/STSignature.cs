@@ -101,7 +101,7 @@ namespace Obvodex.STSeries
         /// <summary>
         /// Class that holds the bounding box of a signature before any crop or alignment happens.
         /// </summary>
-        private class SignatureBoundry
+        private class SignatureBoundary
         {
             /// <summary>
             /// Bounds are kept in pad coordinates, 0 to 65535 on each axis.
@@ -172,18 +172,18 @@ namespace Obvodex.STSeries
             }
 
             /// <summary>
-            /// Constructor for the signature boundry
+            /// Constructor for the signature boundary
             /// </summary>
-            /// <param name="signature">The signature that will be used to calculate the boundry</param>
-            public SignatureBoundry(List<List<STSignaturePoint>> signature)
+            /// <param name="signature">The signature that will be used to calculate the boundary</param>
+            public SignatureBoundary(List<List<STSignaturePoint>> signature)
             {
                 // Starting with the min at 65535 and the max at 0 lets any pen-down point replace
                 // them. If there is no pen-down point, the bounds stay inverted (XMin 65535 and
                 // XMax 0).
-                this.xMin = 65535;
-                this.xMax = 0;
-                this.yMin = 65535;
-                this.yMax = 0;
+                this.xMin = MaximumPixelsWidth;
+                this.xMax = MinimumPixelsWidth;
+                this.yMin = MaximumPixelsHeight;
+                this.yMax = MinimumPixelsHeight;
 
                 for (int i = 0; i < signature.Count; ++i)
                 {
@@ -334,22 +334,22 @@ namespace Obvodex.STSeries
         /// Method that draws a circle on the specified location in the image.
         /// </summary>
         /// <param name="g">The graphics container that contains the image where the circle will be drawn on.</param>
-        /// <param name="pnt">The location of the center of the circle.</param>
+        /// <param name="point">The location of the center of the circle.</param>
         /// <param name="lineThickness">The thickness of the circle being drawn</param>
-        private void DrawCircle(Graphics g, STSignaturePoint pnt, int lineThickness)
+        private void DrawCircle(Graphics g, STSignaturePoint point, int lineThickness)
         {
-            Rectangle Rect = new Rectangle();
+            Rectangle rect = new Rectangle();
             // Pad coordinates 0..65535 are scaled to pixels, so X 32768 on a 200 px wide image
             // lands near 100. lineThickness / 2 is integer division, so a thickness of 1 gives an
             // offset of 0.
-            Rect.X = (int)Math.Round(((double)pnt.X / 65535) * this.drawArea.Width) - (int)Math.Round((double)(lineThickness / 2));
-            Rect.Y = (int)Math.Round(((double)pnt.Y / 65535) * this.drawArea.Height) - (int)Math.Round((double)(lineThickness / 2));
-            Rect.Width = lineThickness;
-            Rect.Height = lineThickness;
+            rect.X = (int)Math.Round(((double)point.X / MaximumPixelsWidth) * this.drawArea.Width) - lineThickness / 2;
+            rect.Y = (int)Math.Round(((double)point.Y / MaximumPixelsHeight) * this.drawArea.Height) - lineThickness / 2;
+            rect.Width = lineThickness;
+            rect.Height = lineThickness;
 
             // The brush is made from the point's own ARGB, so every point can have its own color.
-            SolidBrush brush = new SolidBrush(Color.FromArgb(pnt.A, pnt.R, pnt.G, pnt.B));
-            g.FillEllipse(brush, Rect);
+            SolidBrush brush = new SolidBrush(Color.FromArgb(point.A, point.R, point.G, point.B));
+            g.FillEllipse(brush, rect);
 
             brush.Dispose();
         }
@@ -364,17 +364,15 @@ namespace Obvodex.STSeries
         /// <returns>error</returns>
         private int DrawLine(Graphics g, STSignaturePoint lastPoint, STSignaturePoint currentPoint, int lineThickness)
         {
-            int error = -1;
             // The segment takes the color of its starting point.
             Pen p = new Pen(Color.FromArgb(lastPoint.A, lastPoint.R, lastPoint.G, lastPoint.B), lineThickness);
 
-            g.DrawLine(p, new Point((int)Math.Round(((double)lastPoint.X / 65535) * this.drawArea.Width), (int)Math.Round(((double)lastPoint.Y / 65535) * this.drawArea.Height)),
-                        new Point((int)Math.Round(((double)currentPoint.X / 65535) * this.drawArea.Width), (int)Math.Round(((double)currentPoint.Y / 65535) * this.drawArea.Height)));
+            g.DrawLine(p, new Point((int)Math.Round(((double)lastPoint.X / MaximumPixelsWidth) * this.drawArea.Width), (int)Math.Round(((double)lastPoint.Y / MaximumPixelsHeight) * this.drawArea.Height)),
+                        new Point((int)Math.Round(((double)currentPoint.X / MaximumPixelsWidth) * this.drawArea.Width), (int)Math.Round(((double)currentPoint.Y / MaximumPixelsHeight) * this.drawArea.Height)));
 
             p.Dispose();
 
-            error = 0;
-            return error;
+            return 0;
         }
 
         /// <summary>
@@ -497,7 +495,7 @@ namespace Obvodex.STSeries
         {
             // The bounds are taken once before any shift, so both axis shifts use the original
             // box. Every point is moved, pen-up points included.
-            SignatureBoundry currentBoundry = new SignatureBoundry(this.signature);
+            SignatureBoundary currentBoundary = new SignatureBoundary(this.signature);
 
             if (alignType == Align.BottomLeft || alignType == Align.Left || alignType == Align.TopLeft)
             {
@@ -505,7 +503,7 @@ namespace Obvodex.STSeries
                 {
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
-                        this.signature[i][j].X -= currentBoundry.XMin;
+                        this.signature[i][j].X -= currentBoundary.XMin;
                     }
                 }
             }
@@ -518,7 +516,7 @@ namespace Obvodex.STSeries
                     {
                         // The right edge moves to 65535. For example, an XMax of 60000 shifts
                         // every X by 5535.
-                        this.signature[i][j].X += 65535 - currentBoundry.XMax;
+                        this.signature[i][j].X += MaximumPixelsWidth - currentBoundary.XMax;
                     }
                 }
             }
@@ -529,7 +527,7 @@ namespace Obvodex.STSeries
                 {
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
-                        this.signature[i][j].Y += 65535 - currentBoundry.YMax;
+                        this.signature[i][j].Y += MaximumPixelsHeight - currentBoundary.YMax;
                     }
                 }
             }
@@ -539,58 +537,58 @@ namespace Obvodex.STSeries
                 {
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
-                        this.signature[i][j].Y -= currentBoundry.YMin;
+                        this.signature[i][j].Y -= currentBoundary.YMin;
                     }
                 }
             }
 
             if (alignType == Align.Center)
             {
-                int currentXDelta = currentBoundry.XMax - currentBoundry.XMin;
-                int currentYDelta = currentBoundry.YMax - currentBoundry.YMin;
+                int currentXDelta = currentBoundary.XMax - currentBoundary.XMin;
+                int currentYDelta = currentBoundary.YMax - currentBoundary.YMin;
                 // This centers the box. For example, a width of 10000 gives a desired XMin of
                 // round(55535 / 2) = 27768.
-                int desiredXMin = (int)Math.Round((65535.0 - currentXDelta) / 2.0);
-                int desiredYMin = (int)Math.Round((65535.0 - currentYDelta) / 2.0);
+                int desiredXMin = (int)Math.Round((MaximumPixelsWidth - currentXDelta) / 2.0);
+                int desiredYMin = (int)Math.Round((MaximumPixelsHeight - currentYDelta) / 2.0);
 
-                if (desiredXMin > currentBoundry.XMin)
+                if (desiredXMin > currentBoundary.XMin)
                 {
                     for (int i = 0; i < this.signature.Count; ++i)
                     {
                         for (int j = 0; j < this.signature[i].Count; ++j)
                         {
-                            this.signature[i][j].X += (desiredXMin - currentBoundry.XMin);
+                            this.signature[i][j].X += (desiredXMin - currentBoundary.XMin);
                         }
                     }
                 }
-                else if (desiredXMin < currentBoundry.XMin)
+                else if (desiredXMin < currentBoundary.XMin)
                 {
                     for (int i = 0; i < this.signature.Count; ++i)
                     {
                         for (int j = 0; j < this.signature[i].Count; ++j)
                         {
-                            this.signature[i][j].X -= currentBoundry.XMin - desiredXMin;
+                            this.signature[i][j].X -= currentBoundary.XMin - desiredXMin;
                         }
                     }
                 }
 
-                if (desiredYMin > currentBoundry.YMin)
+                if (desiredYMin > currentBoundary.YMin)
                 {
                     for (int i = 0; i < this.signature.Count; ++i)
                     {
                         for (int j = 0; j < this.signature[i].Count; ++j)
                         {
-                            this.signature[i][j].Y += desiredYMin - currentBoundry.YMin;
+                            this.signature[i][j].Y += desiredYMin - currentBoundary.YMin;
                         }
                     }
                 }
-                else if (desiredYMin < currentBoundry.YMin)
+                else if (desiredYMin < currentBoundary.YMin)
                 {
                     for (int i = 0; i < this.signature.Count; ++i)
                     {
                         for (int j = 0; j < this.signature[i].Count; ++j)
                         {
-                            this.signature[i][j].Y -= currentBoundry.YMin - desiredYMin;
+                            this.signature[i][j].Y -= currentBoundary.YMin - desiredYMin;
                         }
                     }
                 }
@@ -634,7 +632,7 @@ namespace Obvodex.STSeries
         /// <param name="cropType">This parameter specifies the cropping direction that will be used to crop the signature.</param>
         public void CropSignature(Crop cropType)
         {
-            SignatureBoundry currentBoundry = new SignatureBoundry(this.signature);
+            SignatureBoundary currentBoundary = new SignatureBoundary(this.signature);
 
             if ((cropType & Crop.Left) == Crop.Left)
             {
@@ -645,9 +643,9 @@ namespace Obvodex.STSeries
                         // Points are scaled linearly so that XMin moves to 0 while XMax stays
                         // where it is; a point at XMax gets a delta of 0. A box with no width
                         // (one X for all points) counts every point at XMin, so it moves to 0.
-                        double tempPercent = currentBoundry.XMax == currentBoundry.XMin ? 0 : (double)(this.signature[i][j].X - currentBoundry.XMin) / (double)(currentBoundry.XMax - currentBoundry.XMin);
+                        double tempPercent = currentBoundary.XMax == currentBoundary.XMin ? 0 : (double)(this.signature[i][j].X - currentBoundary.XMin) / (currentBoundary.XMax - currentBoundary.XMin);
                         double inverseTempPercent = 1.0 - tempPercent;
-                        double tempDelta = inverseTempPercent * currentBoundry.XMin;
+                        double tempDelta = inverseTempPercent * currentBoundary.XMin;
 
                         this.signature[i][j].X -= (int)Math.Round(tempDelta);
                     }
@@ -655,7 +653,7 @@ namespace Obvodex.STSeries
 
                 // A later Right crop must see the new left edge, so this is updated before the
                 // Right pass runs.
-                currentBoundry.XMin = 0;
+                currentBoundary.XMin = MinimumPixelsWidth;
             }
 
             if ((cropType & Crop.Right) == Crop.Right)
@@ -664,16 +662,16 @@ namespace Obvodex.STSeries
                 {
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
-                        double tempPercent = currentBoundry.XMax == currentBoundry.XMin ? 0 : (double)(this.signature[i][j].X - currentBoundry.XMin) / (double)(currentBoundry.XMax - currentBoundry.XMin);
+                        double tempPercent = currentBoundary.XMax == currentBoundary.XMin ? 0 : (double)(this.signature[i][j].X - currentBoundary.XMin) / (currentBoundary.XMax - currentBoundary.XMin);
                         // The point at XMin stays put and the point at XMax moves to 65535. For
                         // example, with XMax 60000, the right edge gains 5535.
-                        double tempDelta = tempPercent * (65535 - currentBoundry.XMax);
+                        double tempDelta = tempPercent * (MaximumPixelsWidth - currentBoundary.XMax);
 
                         this.signature[i][j].X += ((int)Math.Round(tempDelta));
                     }
                 }
 
-                currentBoundry.XMax = 65535;
+                currentBoundary.XMax = MaximumPixelsWidth;
             }
 
             if ((cropType & Crop.Top) == Crop.Top)
@@ -683,15 +681,15 @@ namespace Obvodex.STSeries
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
                         // Same stretch as Left, applied to Y: YMin moves to 0.
-                        double tempPercent = currentBoundry.YMax == currentBoundry.YMin ? 0 : (double)(this.signature[i][j].Y - currentBoundry.YMin) / (double)(currentBoundry.YMax - currentBoundry.YMin);
+                        double tempPercent = currentBoundary.YMax == currentBoundary.YMin ? 0 : (double)(this.signature[i][j].Y - currentBoundary.YMin) / (currentBoundary.YMax - currentBoundary.YMin);
                         double inverseTempPercent = 1.0 - tempPercent;
-                        double tempDelta = inverseTempPercent * currentBoundry.YMin;
+                        double tempDelta = inverseTempPercent * currentBoundary.YMin;
 
                         this.signature[i][j].Y -= (int)Math.Round(tempDelta);
                     }
                 }
 
-                currentBoundry.YMin = 0;
+                currentBoundary.YMin = MinimumPixelsHeight;
             }
 
             if ((cropType & Crop.Bottom) == Crop.Bottom)
@@ -700,14 +698,14 @@ namespace Obvodex.STSeries
                 {
                     for (int j = 0; j < this.signature[i].Count; ++j)
                     {
-                        double tempPercent = currentBoundry.YMax == currentBoundry.YMin ? 0 : (double)(this.signature[i][j].Y - currentBoundry.YMin) / (double)(currentBoundry.YMax - currentBoundry.YMin);
-                        double tempDelta = tempPercent * (65535 - currentBoundry.YMax);
+                        double tempPercent = currentBoundary.YMax == currentBoundary.YMin ? 0 : (double)(this.signature[i][j].Y - currentBoundary.YMin) / (currentBoundary.YMax - currentBoundary.YMin);
+                        double tempDelta = tempPercent * (MaximumPixelsHeight - currentBoundary.YMax);
 
                         this.signature[i][j].Y += (int)Math.Round(tempDelta);
                     }
                 }
 
-                currentBoundry.YMax = 65535;
+                currentBoundary.YMax = MaximumPixelsHeight;
             }
         }
 

@@ -54,7 +54,7 @@ namespace Obvodex.STSeries
         }
         #endregion
 
-        #region SigantureColor
+        #region SignatureColor
         /// <summary>
         /// Gets or sets a the signature color component of signature point.
         /// </summary>
