@@ -976,7 +976,7 @@ namespace Obvodex.STSeries
 			if((regionNumber > 0) && (regionNumber <= CurrentDevice.NumberOfRegions))
 			{
 				byte[] report = new byte[12];
-				int inHexBitFlag = 0;
+				int regionFlags = 0;
 
 				report[0] = 0x71;
 				report[1] = (byte)regionNumber;
@@ -985,7 +985,7 @@ namespace Obvodex.STSeries
 				bool isEmpty = (regionNumber > DisplayRegions.Count) || (DisplayRegions[regionNumber-1] == null);
 
 				if(!isEmpty && ((STSeriesRegion)DisplayRegions[regionNumber-1]).Visible)
-					inHexBitFlag++;
+					regionFlags++;
 				
 				if(isEmpty)
 				{
@@ -994,35 +994,35 @@ namespace Obvodex.STSeries
 				{
 					STSeriesContainerRegion containerRegion = (STSeriesContainerRegion)DisplayRegions[regionNumber-1];
 
-					report[4] = (byte)containerRegion.ForegroundBlue;
-					report[5] = (byte)containerRegion.ForegroundGreen;
-					report[6] = (byte)containerRegion.ForegroundRed;
-					report[7] = (byte)containerRegion.ForegroundAlpha;
+					report[4] = containerRegion.ForegroundBlue;
+					report[5] = containerRegion.ForegroundGreen;
+					report[6] = containerRegion.ForegroundRed;
+					report[7] = containerRegion.ForegroundAlpha;
 
-					inHexBitFlag += 2;
+					regionFlags += 2;
 				}
 				else if(((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.Button)
 				{
 					STSeriesButtonRegion buttonRegion = (STSeriesButtonRegion)DisplayRegions[regionNumber-1];
 
 					if(buttonRegion.Enabled)
-						inHexBitFlag += 2;
+						regionFlags += 2;
 					
-					report[4] = (byte)buttonRegion.ForegroundBlue;
-					report[5] = (byte)buttonRegion.ForegroundGreen;
-					report[6] = (byte)buttonRegion.ForegroundRed;
-					report[7] = (byte)buttonRegion.ForegroundAlpha;
+					report[4] = buttonRegion.ForegroundBlue;
+					report[5] = buttonRegion.ForegroundGreen;
+					report[6] = buttonRegion.ForegroundRed;
+					report[7] = buttonRegion.ForegroundAlpha;
 				}
 				else if(((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.Line)
 				{
 					STSeriesLineRegion lineRegion = (STSeriesLineRegion)DisplayRegions[regionNumber-1];
 
-					report[4] = (byte)lineRegion.ForegroundBlue;
-					report[5] = (byte)lineRegion.ForegroundGreen;
-					report[6] = (byte)lineRegion.ForegroundRed;
-					report[7] = (byte)lineRegion.ForegroundAlpha;
+					report[4] = lineRegion.ForegroundBlue;
+					report[5] = lineRegion.ForegroundGreen;
+					report[6] = lineRegion.ForegroundRed;
+					report[7] = lineRegion.ForegroundAlpha;
 
-					inHexBitFlag += 2;
+					regionFlags += 2;
 				}
 				else if(((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.None)
 				{
@@ -1030,7 +1030,7 @@ namespace Obvodex.STSeries
 				else
 					Debug.Assert(false, "Unkown RegionType: " + ((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType);
 
-				report[2] = (byte)inHexBitFlag;
+				report[2] = (byte)regionFlags;
 				report[3] = 0;
 
 				report[8] = 0;	// 4 bytes not used at this time so done - could be adjustable in future
@@ -1091,9 +1091,7 @@ namespace Obvodex.STSeries
 			{
 				if((regionNumber > DisplayRegions.Count) || (DisplayRegions[regionNumber-1] == null) || (((STSeriesRegion)DisplayRegions[regionNumber-1]).RegionType == RegionType.None))
 				{
-					byte[] report = new byte[0];
-					
-					report = new byte[41];
+					byte[] report = new byte[STSeriesRegion.RegionReportLength];
 					
 					report[0] = 0x72;
 					report[1] = (byte)regionNumber;

@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Text;
 
-using Obvodex.STSeries;
-
 namespace Obvodex.STSeries
 {
     public class STSeriesLineRegion : STSeriesRegion
@@ -69,8 +67,8 @@ namespace Obvodex.STSeries
         {
             // Each field is one byte of the response, so both values fall in 0 to 255. Going
             // through the setter also marks the container number as given.
-            ContainerNumber = report[index + 24];
-            LineWidth = report[index + 25];
+            ContainerNumber = report[index + BaseReportLength];
+            LineWidth = report[index + BaseReportLength + 1];
             RegionType = STSeriesDeviceDisplay.RegionType.Line;
         }
 
