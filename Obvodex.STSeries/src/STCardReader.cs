@@ -45,14 +45,12 @@ namespace Obvodex.STSeries
 		/// <returns>0 on success</returns>
 		public int RegisterForCardSwipedEvent(object sender, CardSwipedEventHandler target)
 		{
-			int iRetval = -1;
 			// Adding the same handler twice means it is called twice per swipe. Each registration
 			// needs its own unregister.
 			CardSwipedEvent += target;
 			// Always succeeds. The return value of 0 is fixed and the sender argument is not used.
 			IsRegisteredForCardSwipedEvent += 1;
-			iRetval = 0;// success
-			return iRetval;
+			return 0;// success
 		}
 		/// <summary>
 		/// Unregisters a handler from the card swiped event.
@@ -62,14 +60,12 @@ namespace Obvodex.STSeries
 		/// <returns>0 on success</returns>
 		public int UnregisterForCardSwipedEvent(object sender, CardSwipedEventHandler target)
 		{
-			int iRetval = -1;
 			// Removing a handler that was never added leaves the event unchanged, and the count too.
 			CardSwipedEventHandler registered = CardSwipedEvent;
 			CardSwipedEvent -= target;
 			if(CardSwipedEvent != registered)
 				IsRegisteredForCardSwipedEvent -= 1;
-			iRetval = 0;//success
-			return iRetval;
+			return 0;//success
 		}
 
 		/// <summary>

@@ -416,9 +416,7 @@ namespace Obvodex.STSeries
 			bool capture = false;
 			foreach(STSeriesWorkflowButton button in buttons)
 			{
-				STSeriesWorkflowButton b = button;
-				
-				if(b.ButtonType == STSeriesWorkflowButton.WorkflowButtonType.ACCEPT_SIGNATURE)
+				if(button.ButtonType == STSeriesWorkflowButton.WorkflowButtonType.ACCEPT_SIGNATURE)
 				{
 					capture = true;
 					break;
